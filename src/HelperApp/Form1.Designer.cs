@@ -72,6 +72,7 @@ namespace HelperApp
             this.buttonConvert.TabIndex = 3;
             this.buttonConvert.Text = "Convert Settings";
             this.buttonConvert.UseVisualStyleBackColor = true;
+            this.buttonConvert.Click += new System.EventHandler(this.buttonConvert_Click);
             // 
             // textBoxResults
             // 

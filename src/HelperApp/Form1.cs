@@ -33,12 +33,20 @@ namespace HelperApp
         }
 
         /// <summary>
-        /// Puts the path into the path box and checks it as a CSV file.
+        /// Puts the path into the path box: a folder gets the settings converted into it, anything else
+        /// is checked as a CSV file.
         /// </summary>
         private void OpenArgument(string arg)
         {
             this.textBoxPath.Text = arg;
-            this.CheckCsv();
+            if (Directory.Exists(arg))
+            {
+                this.ConvertSettings();
+            }
+            else
+            {
+                this.CheckCsv();
+            }
         }
 
         /// <summary>
@@ -137,6 +145,27 @@ namespace HelperApp
             {
                 this.textBoxResults.Text = "File not found: " + path;
             }
+        }
+
+        private void buttonConvert_Click(object sender, EventArgs e)
+        {
+            this.ConvertSettings();
+        }
+
+        private void ConvertSettings()
+        {
+            string folder = this.textBoxPath.Text;
+            RegistryFuncs registryFuncs = new RegistryFuncs();
+            if (!registryFuncs.CheckForIniFile(folder))
+            {
+                this.textBoxResults.Text = "Could not create RegSettings.ini in " + folder;
+                return;
+            }
+
+            string iniFile = Path.Combine(folder, "RegSettings.ini");
+            registryFuncs.SetIniPath(iniFile);
+            registryFuncs.Convert();
+            this.textBoxResults.Text = "Settings written to " + iniFile;
         }
     }
 }

@@ -162,7 +162,7 @@ namespace HelperApp
 
             string subCompleteEDP = string.Format("Software\\GalvatoBriveto\\Envelope Designer Plus\\{0}", subKey);
             value = GetCurUserString(subCompleteEDP, itemName);
-            if (value != null && value.Length > 0)
+            if (value != null && value.Length > 0 && value != "Error")
             {
                 if (WriteToRegFile(subKey, itemName, value) == false)
                 {
@@ -204,7 +204,7 @@ namespace HelperApp
             if (MoveString("ReturnAddress", "Street") == false) { errorCount++; }
             if (MoveString("ReturnAddress", "City") == false) { errorCount++; }
             if (MoveString("ReturnAddress", "Zip") == false) { errorCount++; }
-            if (MoveString("ReturnAddress", "NumberOfLines") == false) { errorCount++; }
+            if (MoveInt("ReturnAddress", "NumberOfLines") == false) { errorCount++; }
 
             // Gives how many "LineN" values to copy, Line1 through LineN, and 0 copies none.
             int linesUsed;
