@@ -237,7 +237,7 @@ namespace HelperApp
         {
             // Names are compared in upper case, so "Name" and "NAME" count as duplicates.
             string tmpHeader = header.ToUpper();
-            if (duplicates.Contains(tmpHeader))
+            if ((duplicates + ",").Contains("," + tmpHeader + ","))
             {
                 string errString = string.Format("Error: Field [{0}] is a duplicate", header);
                 return errString;
@@ -446,10 +446,10 @@ namespace HelperApp
                 
                 // A repeated name gets the lowest free number starting at 2, compared without
                 // case. Name,Name,NAME becomes Name,Name2,NAME3.
-                if (duplicates.Contains(fieldName.ToUpper()))
+                if (("," + duplicates).Contains("," + fieldName.ToUpper() + ","))
                 {
                     seqNum = 2;
-                    while (duplicates.Contains(fieldName.ToUpper()))
+                    while (("," + duplicates).Contains("," + fieldName.ToUpper() + ","))
                     {
                         fieldName = cols[i] + seqNum.ToString();
                         seqNum = seqNum + 1;
