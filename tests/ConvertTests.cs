@@ -17,7 +17,7 @@ namespace Tests
             @"ReturnAddress\Name", @"ReturnAddress\Company", @"ReturnAddress\Street", @"ReturnAddress\City",
             @"ReturnAddress\Zip", @"ReturnAddress\Line1", @"ReturnAddress\Line2" };
 
-        // Stored as DWORDs with the values 2, 3, ..., so NumberOfLines is 2.
+        // Stored as DWORDs with the values 2, 3, ..., and NumberOfLines as each test gives it.
         private static readonly string[] IntSettings = { @"ReturnAddress\NumberOfLines", @"ReturnAddress\FreeForm",
             @"OEMPrinter\BandNum", @"OEMPrinter\isColorPrinter", @"OEMPrinter\isFixedHead", @"OEMPrinter\ReferencePrinter",
             @"Settings\PrinterType" };
@@ -35,7 +35,7 @@ namespace Tests
             });
 
             string iniFile = Path.Combine(folder, "RegSettings.ini");
-            Assert.Empty(ConvertInto(folder, null, form => Assert.Equal("Settings written to " + iniFile, Helpers.Results(form))));
+            Assert.Empty(ConvertInto(folder, null, 2, form => Assert.Equal("Settings written to " + iniFile, Helpers.Results(form))));
             foreach (string setting in StringSettings)
             {
                 Assert.Equal("Value of " + setting, IniValue(iniFile, setting));
@@ -49,19 +49,21 @@ namespace Tests
         [Fact]
         public void MissingSettingIsNotWrittenAndCountsAsOneError()
         {
+            // NumberOfLines stored as a string this time.
             string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             Assert.Equal(new[] { "Warning: 1 errors were encountered when converting data." },
-                ConvertInto(folder, @"ReturnAddress\Company", form => { }));
+                ConvertInto(folder, @"ReturnAddress\Company", "2", form => { }));
             Assert.Null(IniValue(Path.Combine(folder, "RegSettings.ini"), @"ReturnAddress\Company"));
             Assert.Equal("Value of ReturnAddress\\Zip", IniValue(Path.Combine(folder, "RegSettings.ini"), @"ReturnAddress\Zip"));
+            Assert.Equal("Value of ReturnAddress\\Line2", IniValue(Path.Combine(folder, "RegSettings.ini"), @"ReturnAddress\Line2"));
         }
 
         /// <summary>
-        /// Creates the settings in the current user's registry, all but one, opens Form1 with the folder as
-        /// its argument, and returns the texts of the message boxes that opened. The registry keys are
-        /// deleted again, and the DefaultIni.txt that the conversion moves away is put back.
+        /// Creates the settings in the current user's registry, all but one and NumberOfLines as given, opens
+        /// Form1 with the folder as its argument, and returns the texts of the message boxes that opened. The
+        /// registry keys are deleted again, and the DefaultIni.txt that the conversion moves away is put back.
         /// </summary>
-        private static List<string> ConvertInto(string folder, string leftOut, Action<Form1> check)
+        private static List<string> ConvertInto(string folder, string leftOut, object numberOfLines, Action<Form1> check)
         {
             string defaultIni = Path.Combine(Path.GetDirectoryName(typeof(Form1).Assembly.Location), "DefaultIni.txt");
             string defaultText = File.ReadAllText(defaultIni);
@@ -76,6 +78,7 @@ namespace Tests
                 {
                     SetValue(IntSettings[i], i + 2);
                 }
+                SetValue(IntSettings[0], numberOfLines);
                 return Helpers.CloseMessageBoxes(() => Helpers.WithForm(folder, check));
             }
             finally

@@ -21,6 +21,12 @@ namespace Tests
             Assert.Equal("FirstName,LastName,Name", FixedHeader("FirstName,LastName,Name"));
             Assert.Equal("Name,Name2,NAME3", FixedHeader("Name,Name,NAME"));
             Assert.Equal("Price,abc,No12", FixedHeader("-Price,1abc,12"));
+            Assert.Equal("A,No", FixedHeader("A,--"));
+
+            string empty = Helpers.TempFile(string.Empty);
+            string errMsg = string.Empty;
+            Assert.True(new CSVFile(empty).FixFileHeader(ref errMsg));
+            Assert.Equal("No" + Environment.NewLine, System.IO.File.ReadAllText(empty));
         }
 
         private static string HeaderErrors(string header)

@@ -68,7 +68,7 @@ namespace HelperApp
             {
                 sr = File.OpenText(myFilename);
 
-                line = sr.ReadLine();
+                line = sr.ReadLine() ?? string.Empty;
 
                 // The header is split on every comma with no quote handling, so a quoted header
                 // name that contains a comma counts as two fields.
@@ -138,7 +138,7 @@ namespace HelperApp
             {
                 sr = File.OpenText(myFilename);
 
-                line = sr.ReadLine();
+                line = sr.ReadLine() ?? string.Empty;
 
                 lineCount = 1;
                 words = line.Split(',');
@@ -293,12 +293,12 @@ namespace HelperApp
         {
             // Only ASCII A-Z (65-90) and a-z (97-122) pass. Digits, underscores and accented
             // letters are rejected.
-            if (columnHeader[0] > 64 && columnHeader[0] < 91)
+            if (columnHeader.Length > 0 && columnHeader[0] > 64 && columnHeader[0] < 91)
             {
                 return string.Empty;
             }
 
-            if (columnHeader[0] > 96 && columnHeader[0] < 123)
+            if (columnHeader.Length > 0 && columnHeader[0] > 96 && columnHeader[0] < 123)
             {
                 return string.Empty;
             }
@@ -350,7 +350,7 @@ namespace HelperApp
             }
 
             // Do the header line first
-            string headerLine = fr.ReadLine();
+            string headerLine = fr.ReadLine() ?? string.Empty;
             // Only the header is rewritten. Data lines are copied unchanged.
             string newLine = FixHeader(headerLine);
 
@@ -397,7 +397,7 @@ namespace HelperApp
             {
                 // When the first character is not a letter but the second is, the first is dropped
                 // ("1abc" becomes "abc"). Otherwise "No" is prefixed ("12" becomes "No12").
-                if (!IsCharLetter(cols[i][0]))
+                if (cols[i].Length == 0 || !IsCharLetter(cols[i][0]))
                 {
                     // check one more position
                     if (cols[i].Length > 1)

@@ -64,7 +64,7 @@ namespace HelperApp
                     using (TcpClient client = this.listener.AcceptTcpClient())
                     {
                         int readCount = client.GetStream().Read(data, 0, data.Length);
-                        message = Encoding.ASCII.GetString(data, 0, readCount);
+                        message = Encoding.UTF8.GetString(data, 0, readCount);
                     }
 
                     string[] args = message.Split(new string[] { Globals.ArgDelimiter }, StringSplitOptions.None);

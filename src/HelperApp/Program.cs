@@ -52,7 +52,7 @@ namespace HelperApp
                     // The loopback port 2023 has to match the port the running copy listens on.
                     using (TcpClient client = new TcpClient("127.0.0.1", 2023))
                     {
-                        Byte[] data = Encoding.ASCII.GetBytes(message);
+                        Byte[] data = Encoding.UTF8.GetBytes(message);
                         NetworkStream stream = client.GetStream();
                         stream.WriteTimeout = 2000;
                         stream.ReadTimeout = 2000;

@@ -14,7 +14,7 @@ namespace HelperApp
     class RegistryFuncs
     {
         [DllImport("kernel32")]
-        private static extern long WritePrivateProfileString(string section, string key, string val, string filePath);
+        private static extern int WritePrivateProfileString(string section, string key, string val, string filePath);
         /// <summary>
         /// This is the default target, and SetIniPath replaces it for all later writes.
         /// </summary>
@@ -50,8 +50,9 @@ namespace HelperApp
                 object iValue = key.GetValue(itemName);
                 if(iValue != null)
                 {
-                    value = (int)iValue;
+                    value = System.Convert.ToInt32(iValue);
                 }
+                key.Close();
             }
             return value;
         }
@@ -130,6 +131,7 @@ namespace HelperApp
                 {
                     value = iValue as string;
                 }
+                key.Close();
             }
             return value;
         }

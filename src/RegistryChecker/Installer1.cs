@@ -67,9 +67,9 @@ namespace RegistryChecker
                         string version = (string)productKey.GetValue("DisplayVersion");
 
                         // The major version is the text before the first dot, so "10.2.1" gives
-                        // 10.
+                        // 10, or the whole text when there is no dot.
                         int ndx = version.IndexOf('.');
-                        string major = version.Substring(0, ndx);
+                        string major = ndx < 0 ? version : version.Substring(0, ndx);
                         int majorVersion = int.Parse(major);
                         // Only one older install is reported, because the loop stops at the first
                         // match.

@@ -7,11 +7,11 @@
 
 /* Sets key=value in [section] of the INI file, creating the file or section when missing.
    Returns non-zero on success, 0 on failure. */
-long WritePrivateProfileString(const char *section, const char *key, const char *value, const char *file)
+int WritePrivateProfileString(const char *section, const char *key, const char *value, const char *file)
 {
     GKeyFile *ini = g_key_file_new();
     GError *error = NULL;
-    long result = 0;
+    int result = 0;
 
     if (g_key_file_load_from_file(ini, file, G_KEY_FILE_KEEP_COMMENTS, &error)
         || g_error_matches(error, G_FILE_ERROR, G_FILE_ERROR_NOENT))
