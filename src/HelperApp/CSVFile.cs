@@ -58,7 +58,7 @@ namespace HelperApp
             duplicates = string.Empty;
 
             string line;
-            string dupError;
+            string fieldError;
             StreamReader sr = null;
             string[] words;
             StringBuilder sb = new StringBuilder();
@@ -76,26 +76,26 @@ namespace HelperApp
                 for (i = 0; i < words.Length; i++)
                 { 
                     // check for bad chars
-                    dupError = this.CheckForBadCharactors(words[i]);
-                    if (dupError.Length > 0)
+                    fieldError = this.CheckForBadCharactors(words[i]);
+                    if (fieldError.Length > 0)
                     {
-                        sb.Append(dupError);
+                        sb.Append(fieldError);
                         sb.Append(Environment.NewLine);
                     }
                     
                     // check for wrong first char
-                    dupError = this.CheckForInitialCharactor(words[i]);
-                    if (dupError.Length > 0)
+                    fieldError = this.CheckForInitialCharactor(words[i]);
+                    if (fieldError.Length > 0)
                     {
-                        sb.Append(dupError);
+                        sb.Append(fieldError);
                         sb.Append(Environment.NewLine);
                     }
 
                     // check for duplicates
-                    dupError = this.CheckForDuplicates(words[i]);
-                    if (dupError.Length > 0)
+                    fieldError = this.CheckForDuplicates(words[i]);
+                    if (fieldError.Length > 0)
                     {
-                        sb.Append(dupError);
+                        sb.Append(fieldError);
                         sb.Append(Environment.NewLine);
                     }
                 }
@@ -236,15 +236,15 @@ namespace HelperApp
         private string CheckForDuplicates(string header)
         {
             // Names are compared in upper case, so "Name" and "NAME" count as duplicates.
-            string tmpHeader = header.ToUpper();
-            if ((duplicates + ",").Contains("," + tmpHeader + ","))
+            string upperHeader = header.ToUpper();
+            if ((duplicates + ",").Contains("," + upperHeader + ","))
             {
                 string errString = string.Format("Error: Field [{0}] is a duplicate", header);
                 return errString;
             }
             else
             {
-                duplicates = duplicates + "," + tmpHeader;
+                duplicates = duplicates + "," + upperHeader;
             }
 
             return string.Empty;

@@ -24,7 +24,7 @@ namespace HelperApp
         {
         }
 
-        public string GetInitPath()
+        public string GetIniPath()
         {
             return regIniPath;
         }

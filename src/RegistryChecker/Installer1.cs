@@ -46,7 +46,7 @@ namespace RegistryChecker
         {
             try
             {
-                string str = "Envelope Designer";
+                string productName = "Envelope Designer";
                 RegistryKey root = Registry.LocalMachine;
                 string subKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
                 RegistryKey key = root.OpenSubKey(subKey);
@@ -54,15 +54,15 @@ namespace RegistryChecker
                 string[] subKeyNames;
                 subKeyNames = key.GetSubKeyNames();
 
-                string keyStr = string.Empty;
+                string displayName = string.Empty;
    
                 for (int i = 0; i < subKeyNames.Length; i++)
                 {
                     RegistryKey productKey = key.OpenSubKey(subKeyNames[i]);
                     // Entries without a DisplayName give null, and the check below skips them.
-                    keyStr = (string)productKey.GetValue("DisplayName");
+                    displayName = (string)productKey.GetValue("DisplayName");
 
-                    if (keyStr != null && keyStr.Length > 0 && keyStr.Contains(str) == true)
+                    if (displayName != null && displayName.Length > 0 && displayName.Contains(productName) == true)
                     {
                         string version = (string)productKey.GetValue("DisplayVersion");
 
@@ -76,7 +76,7 @@ namespace RegistryChecker
                         if (majorVersion < 11)
                         {
                             //still less than our version
-                            MessageBox.Show("Found: " + keyStr + " version = " + version);
+                            MessageBox.Show("Found: " + displayName + " version = " + version);
                             return true;
                         }
                     }
