@@ -213,7 +213,7 @@ namespace HelperApp
 
             for (int i = 0; i < line.Length;i++ ) 
             {
-                if (line[i] == '\x22')
+                if (line[i] == '"')
                 {
                     dblQuoteCount++;
                 }
@@ -239,8 +239,7 @@ namespace HelperApp
             string upperHeader = header.ToUpper();
             if ((duplicates + ",").Contains("," + upperHeader + ","))
             {
-                string errString = string.Format("Error: Field [{0}] is a duplicate", header);
-                return errString;
+                return string.Format("Error: Field [{0}] is a duplicate", header);
             }
             else
             {
@@ -259,7 +258,7 @@ namespace HelperApp
                                                          " " , "*" , "^" , "@" , "*",
                                                          "&" , " "
                                                          ,"#" , "+" , "-" , "!" , "%" 
-                                                         , ")" , "(" , "|" , "\\" , "/" , "!" , "`" , "\x22" };
+                                                         , ")" , "(" , "|" , "\\" , "/" , "!" , "`" , "\"" };
             
             bool flag = false;
             string charFound = string.Empty;
@@ -282,8 +281,7 @@ namespace HelperApp
                     charFound = "'space'";
                 }
 
-                string errString = string.Format("Error: Field [{0}] contains unsupported character [{1}]", columnHeader, charFound);
-                return errString;
+                return string.Format("Error: Field [{0}] contains unsupported character [{1}]", columnHeader, charFound);
             }
 
             return string.Empty;
@@ -303,8 +301,7 @@ namespace HelperApp
                 return string.Empty;
             }
 
-            string errString = string.Format("Error: Field [{0}] must start with a character a-z or A-Z", columnHeader);
-            return errString;
+            return string.Format("Error: Field [{0}] must start with a character a-z or A-Z", columnHeader);
         }
 
         public bool FixFileHeader(ref string errMsg)
@@ -379,7 +376,7 @@ namespace HelperApp
                                                          " " , "*" , "^" , "@" , "*",
                                                          "&" , " "
                                                          ,"#" , "+" , "-" , "!" , "%" 
-                                                         , ")" , "(" , "|" , "\\" , "/" , "!" , "`" , "\x22"};
+                                                         , ")" , "(" , "|" , "\\" , "/" , "!" , "`" , "\""};
 
             // Characters are removed before the first-letter check, so "-Price" becomes "Price"
             // rather than "NoPrice".
@@ -389,8 +386,7 @@ namespace HelperApp
             }
 
             // now make sure the first char is a letter
-            string[] cols;
-            cols = fixedHeader.Split(',');
+            string[] cols = fixedHeader.Split(',');
 
             StringBuilder sb = null;
             for (int i = 0; i < cols.Length; i++)

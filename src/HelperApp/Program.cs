@@ -58,7 +58,7 @@ namespace HelperApp
                         stream.ReadTimeout = 2000;
                         stream.Write(data, 0, data.Length);
                         StringBuilder buffer = new StringBuilder();
-                        int readCount = 1;
+                        int readCount;
                         // Reading continues until the other side closes the connection, and the
                         // 2-second read timeout bounds each wait.
                         while ((readCount = stream.Read(data, 0, data.Length)) > 0)

@@ -43,8 +43,7 @@ namespace HelperApp
         {
             int value = 0;
 
-            RegistryKey key;
-            key = Registry.CurrentUser.OpenSubKey(subKey);
+            RegistryKey key = Registry.CurrentUser.OpenSubKey(subKey);
             if(key != null)
             {
                 object iValue = key.GetValue(itemName);
@@ -111,7 +110,7 @@ namespace HelperApp
                 File.Move(iniFile, fullPath);
                 return true;
             }
-            catch(Exception ex)
+            catch(Exception)
             {
                 return false;
             }
@@ -122,8 +121,7 @@ namespace HelperApp
             // Returns "Error" when the key or value is missing.
             string value = "Error";
 
-            RegistryKey key;
-            key = Registry.CurrentUser.OpenSubKey(subKey);
+            RegistryKey key = Registry.CurrentUser.OpenSubKey(subKey);
             if (key != null)
             {
                 object iValue = key.GetValue(itemName);
@@ -141,12 +139,9 @@ namespace HelperApp
         /// </summary>
         public bool MoveInt(string subKey, string itemName)
         {
-            int value = 0;
-
             string subCompleteEDP = string.Format("Software\\GalvatoBriveto\\Envelope Designer Plus\\{0}", subKey);
-            value = GetCurUserInt(subCompleteEDP, itemName);
-            string strValue = value.ToString();
-            if (WriteToRegFile(subKey, itemName, strValue) == false)
+            int value = GetCurUserInt(subCompleteEDP, itemName);
+            if (WriteToRegFile(subKey, itemName, value.ToString()) == false)
             {
                 return false;
             }
@@ -160,10 +155,8 @@ namespace HelperApp
         /// </summary>
         public bool MoveString(string subKey, string itemName)
         {
-            string value = string.Empty;
-
             string subCompleteEDP = string.Format("Software\\GalvatoBriveto\\Envelope Designer Plus\\{0}", subKey);
-            value = GetCurUserString(subCompleteEDP, itemName);
+            string value = GetCurUserString(subCompleteEDP, itemName);
             if (value != null && value.Length > 0 && value != "Error")
             {
                 if (WriteToRegFile(subKey, itemName, value) == false)
@@ -209,8 +202,7 @@ namespace HelperApp
             if (MoveInt("ReturnAddress", "NumberOfLines") == false) { errorCount++; }
 
             // Gives how many "LineN" values to copy, Line1 through LineN, and 0 copies none.
-            int linesUsed;
-            linesUsed = ReadInt("ReturnAddress", "NumberOfLines");
+            int linesUsed = ReadInt("ReturnAddress", "NumberOfLines");
             for (int i = 1; i <= linesUsed; ++i)
             {
                 string line = "Line" + i.ToString();
@@ -229,11 +221,8 @@ namespace HelperApp
         /// </summary>
         public int ReadInt(string subKey, string itemName)
         {
-            int value = 0;
-
             string subCompleteEDP = string.Format("Software\\GalvatoBriveto\\Envelope Designer Plus\\{0}", subKey);
-            value = GetCurUserInt(subCompleteEDP, itemName);
-            return value;
+            return GetCurUserInt(subCompleteEDP, itemName);
         }
 
     }

@@ -51,16 +51,13 @@ namespace RegistryChecker
                 string subKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
                 RegistryKey key = root.OpenSubKey(subKey);
                
-                string[] subKeyNames;
-                subKeyNames = key.GetSubKeyNames();
+                string[] subKeyNames = key.GetSubKeyNames();
 
-                string displayName = string.Empty;
-   
                 for (int i = 0; i < subKeyNames.Length; i++)
                 {
                     RegistryKey productKey = key.OpenSubKey(subKeyNames[i]);
                     // Entries without a DisplayName give null, and the check below skips them.
-                    displayName = (string)productKey.GetValue("DisplayName");
+                    string displayName = (string)productKey.GetValue("DisplayName");
 
                     if (displayName != null && displayName.Length > 0 && displayName.Contains(productName) == true)
                     {
@@ -85,7 +82,7 @@ namespace RegistryChecker
                 return false;
 
             }
-            catch (Exception oEx)
+            catch (Exception)
             {
                 // Any registry or parsing failure counts as no older version found.
                 return false;
