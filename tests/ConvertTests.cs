@@ -53,9 +53,10 @@ namespace Tests
             string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             Assert.Equal(new[] { "Warning: 1 errors were encountered when converting data." },
                 ConvertInto(folder, @"ReturnAddress\Company", "2", form => { }));
-            Assert.Null(IniValue(Path.Combine(folder, "RegSettings.ini"), @"ReturnAddress\Company"));
-            Assert.Equal("Value of ReturnAddress\\Zip", IniValue(Path.Combine(folder, "RegSettings.ini"), @"ReturnAddress\Zip"));
-            Assert.Equal("Value of ReturnAddress\\Line2", IniValue(Path.Combine(folder, "RegSettings.ini"), @"ReturnAddress\Line2"));
+            string iniFile = Path.Combine(folder, "RegSettings.ini");
+            Assert.Null(IniValue(iniFile, @"ReturnAddress\Company"));
+            Assert.Equal("Value of ReturnAddress\\Zip", IniValue(iniFile, @"ReturnAddress\Zip"));
+            Assert.Equal("Value of ReturnAddress\\Line2", IniValue(iniFile, @"ReturnAddress\Line2"));
         }
 
         /// <summary>
